@@ -33,25 +33,27 @@ namespace SRTSMI_Converter.Tests
         {
             String outputFolder = Path.Combine(dir, "out");
             String smi = Convert("movie.srt",
-                "1\r\n00:00:01,000 --> 00:00:02,500\r\nHello\r\n\r\n" +
+                "1\r\n00:00:01,000 --> 00:00:02,500\r\nTwo\r\nLines\r\n\r\n" +
                 "2\r\n01:02:03,456 --> 01:02:05,000\r\nBye\r\n", outputFolder);
 
             Assert.True(Directory.Exists(outputFolder));
             Assert.StartsWith("<SAMI>\n", smi);
-            Assert.EndsWith("\n<SYNC Start=1000><P Class=ENCC>\nHello\n<SYNC Start=2500><P Class=ENCC>&nbsp;\n" +
+            Assert.EndsWith("\n<SYNC Start=1000><P Class=ENCC>\nTwo<br>Lines\n<SYNC Start=2500><P Class=ENCC>&nbsp;\n" +
                 "<SYNC Start=3723456><P Class=ENCC>\nBye\n<SYNC Start=3725000><P Class=ENCC>&nbsp;\n</BODY>\n</SAMI>", smi);
         }
 
         [Fact]
         public void SmiBecomesSrt()
         {
-            String[] srt = Convert("movie.smi",
+            String text = Convert("movie.smi",
                 "<SAMI>\r\n<BODY>\r\n<SYNC Start=1000><P Class=ENCC>\r\nHello<br>World\r\n<SYNC Start=2000><P Class=ENCC>&nbsp;\r\n" +
-                "<SYNC Start=3723456><P Class=ENCC>\r\nBye\r\n<SYNC Start=3725000><P Class=ENCC>&nbsp;\r\n</BODY>\r\n</SAMI>\r\n", dir).Split('\n');
+                "<SYNC Start=3723456><P Class=ENCC>\r\nBye\r\n<SYNC Start=3725000><P Class=ENCC>&nbsp;\r\n</BODY>\r\n</SAMI>\r\n", dir);
+            String[] srt = text.Split('\n');
 
             Assert.Equal(new[] { "1", "00:00:01,000 --> 00:00:01,990", "Hello", "World", "" }, new ArraySegment<String>(srt, 0, 5));
             Assert.Equal(new[] { "2", "00:00:02,000 --> 01:02:03,446" }, new ArraySegment<String>(srt, 5, 2));
             Assert.Equal(new[] { "3", "01:02:03,456 --> 01:02:04,990", "Bye", "" }, new ArraySegment<String>(srt, 9, 4));
+            Assert.DoesNotContain("&nbsp;", text);
         }
 
         [Fact]

@@ -185,7 +185,7 @@ namespace SRTSMI_Converter
                                 }
                                 else
                                 {
-                                    sd.Text += line;
+                                    sd.Text += (sd.Text == null) ? line : "<br>" + line;
                                 }
                                 break;
                             }
@@ -338,6 +338,7 @@ namespace SRTSMI_Converter
 
                 subd.Text = Regex.Replace(subd.Text, "</BODY>", " ");
                 subd.Text = Regex.Replace(subd.Text, "</SAMI>", " ");
+                subd.Text = subd.Text.Replace("&nbsp;", " ");
 
                 SubData.Add(subd);
 
