@@ -54,6 +54,10 @@ namespace SRTSMI_Converter.Tests
             Assert.Equal(new[] { "2", "00:00:02,000 --> 01:02:03,446" }, new ArraySegment<String>(srt, 5, 2));
             Assert.Equal(new[] { "3", "01:02:03,456 --> 01:02:04,990", "Bye", "" }, new ArraySegment<String>(srt, 9, 4));
             Assert.DoesNotContain("&nbsp;", text);
+
+            // A quoted start with another attribute; a last sync with no <P> and no text.
+            Assert.Equal("1\n00:00:01,000 --> 00:00:01,990\nHi\n\n2\n00:00:02,000 --> 00:00:07,000\n\n\n", Convert("open.smi",
+                "<SAMI>\r\n<BODY>\r\n<SYNC Start=\"1000\" End=1900><P Class=ENCC>\r\nHi\r\n<SYNC Start=2000>\r\n</BODY>\r\n</SAMI>\r\n", dir));
         }
 
         [Fact]

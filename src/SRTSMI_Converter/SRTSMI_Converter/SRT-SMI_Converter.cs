@@ -258,7 +258,7 @@ namespace SRTSMI_Converter
                                         _endpoint = sb.ToString().IndexOf(">", _startpoint, StringComparison.CurrentCultureIgnoreCase);
 
                                         timevalue = sb.ToString().Substring(_startpoint + 6, _endpoint - (_startpoint + 6));
-                                        Int32.TryParse(timevalue, out _tv);
+                                        Int32.TryParse(Regex.Match(timevalue, @"\d+").Value, out _tv);
 
                                         subd.Time = _tv;
 
@@ -336,7 +336,7 @@ namespace SRTSMI_Converter
                 subd.Num = SubData.Count + 1;
                 subd.Time2 = 5000 + subd.Time;
 
-                subd.Text = Regex.Replace(subd.Text, "</BODY>", " ");
+                subd.Text = Regex.Replace(subd.Text ?? String.Empty, "</BODY>", " ");
                 subd.Text = Regex.Replace(subd.Text, "</SAMI>", " ");
                 subd.Text = subd.Text.Replace("&nbsp;", " ");
 
