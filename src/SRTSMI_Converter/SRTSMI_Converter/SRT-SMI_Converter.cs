@@ -98,8 +98,7 @@ namespace SRTSMI_Converter
                     {
                         case SRTconvState.InitialPosition:
                             {
-                                Boolean _b = Int32.TryParse(line, out _num);
-                                if (_b && _num == 1)
+                                if (Int32.TryParse(line, out _num) && _num == 1)
                                 {
                                     sd.Num = 1;
                                     SRTState = SRTconvState.Time;
@@ -175,8 +174,7 @@ namespace SRTSMI_Converter
 
                         case SRTconvState.Text:
                             {
-                                Boolean _b = Int32.TryParse(line, out _num);
-                                if (_b)
+                                if (Int32.TryParse(line, out _num))
                                 {
                                     SubData.Add(sd);
                                     sd = new SubtitleData();
@@ -263,7 +261,7 @@ namespace SRTSMI_Converter
                                         subd.Time = _tv;
 
                                         _startpoint = sb.ToString().ToLower().IndexOf("<sync");
-                                        sb.Remove(_startpoint, ((_endpoint-1)+2)-_startpoint);
+                                        sb.Remove(_startpoint, _endpoint + 1 - _startpoint);
 
                                         if (SubData.Count > 0)
                                         {
@@ -288,7 +286,7 @@ namespace SRTSMI_Converter
                                         _startpoint = sb.ToString().ToLower().IndexOf("<p", StringComparison.CurrentCultureIgnoreCase);
                                         _endpoint = sb.ToString().IndexOf(">", _startpoint, StringComparison.CurrentCultureIgnoreCase);
 
-                                        sb.Remove(_startpoint, ((_endpoint - 1) + 2) - _startpoint);
+                                        sb.Remove(_startpoint, _endpoint + 1 - _startpoint);
                                         SMIState = SMIConvState.FindContent;
                                     }
                                     else
