@@ -82,16 +82,16 @@ namespace SRTSMI_Converter
                     item.Content = System.IO.Path.GetFileName(fpath);
                     item.ToolTip = fpath;
                     item.Tag = 0;
-                    bool isValid = false;
-                    foreach (ListBoxItem item1 in listBox1.Items)
+                    bool isListed = false;
+                    foreach (ListBoxItem listedItem in listBox1.Items)
                     {
-                        if (String.Compare((String)item.ToolTip, (String)item1.ToolTip) == 0)
+                        if (String.Compare((String)item.ToolTip, (String)listedItem.ToolTip) == 0)
                         {
-                            isValid = true;
+                            isListed = true;
                             break;
                         }
                     }
-                    if (isValid == false)
+                    if (isListed == false)
                         listBox1.Items.Add(item);
                 }
             }
@@ -185,19 +185,19 @@ namespace SRTSMI_Converter
         {
             try
             {
-                HttpWebRequest reqFP = (HttpWebRequest)HttpWebRequest.Create(strServer);
+                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(strServer);
 
-                HttpWebResponse rspFP = (HttpWebResponse)reqFP.GetResponse();
-                if (HttpStatusCode.OK == rspFP.StatusCode)
+                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                if (HttpStatusCode.OK == response.StatusCode)
                 {
                     // HTTP = 200 - Internet connection available, server online
-                    rspFP.Close();
+                    response.Close();
                     return true;
                 }
                 else
                 {
                     // Other status - Server or connection not available
-                    rspFP.Close();
+                    response.Close();
                     return false;
                 }
             }
