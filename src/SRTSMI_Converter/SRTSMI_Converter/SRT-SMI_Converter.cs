@@ -30,8 +30,8 @@ namespace SRTSMI_Converter
     }
     struct SubtitleData
     {
-        public Int32 Time;
-        public Int32 Time2;
+        public Int32 StartTime;
+        public Int32 EndTime;
         public Int32 Num;
         public String Text;
         public String Class;
@@ -121,19 +121,19 @@ namespace SRTSMI_Converter
 
                                             if (i == 0)
                                             {
-                                                sd.Time += (Int32.Parse(timevalue) * 60 * 60 * 1000); //hour
+                                                sd.StartTime += (Int32.Parse(timevalue) * 60 * 60 * 1000); //hour
                                             }
                                             else if (i == 1)
                                             {
-                                                sd.Time += (Int32.Parse(timevalue) * 60 * 1000); //min
+                                                sd.StartTime += (Int32.Parse(timevalue) * 60 * 1000); //min
                                             }
                                             else if (i == 2)
                                             {
-                                                sd.Time += (Int32.Parse(timevalue) * 1000); //sec
+                                                sd.StartTime += (Int32.Parse(timevalue) * 1000); //sec
                                             }
                                             else if (i == 3)
                                             {
-                                                sd.Time += Int32.Parse(timevalue); //ms
+                                                sd.StartTime += Int32.Parse(timevalue); //ms
                                             }
 
                                         }
@@ -145,19 +145,19 @@ namespace SRTSMI_Converter
 
                                             if (j == 0)
                                             {
-                                                sd.Time2 += (Int32.Parse(timevalue) * 60 * 60 * 1000); //hour
+                                                sd.EndTime += (Int32.Parse(timevalue) * 60 * 60 * 1000); //hour
                                             }
                                             else if (j == 1)
                                             {
-                                                sd.Time2 += (Int32.Parse(timevalue) * 60 * 1000); //min
+                                                sd.EndTime += (Int32.Parse(timevalue) * 60 * 1000); //min
                                             }
                                             else if (j == 2)
                                             {
-                                                sd.Time2 += (Int32.Parse(timevalue) * 1000); //sec
+                                                sd.EndTime += (Int32.Parse(timevalue) * 1000); //sec
                                             }
                                             else if (j == 3)
                                             {
-                                                sd.Time2 += Int32.Parse(timevalue); //ms
+                                                sd.EndTime += Int32.Parse(timevalue); //ms
                                             }
 
                                         }
@@ -201,10 +201,10 @@ namespace SRTSMI_Converter
                 {
                     if (d.Text != " ")
                     {
-                        sb.Append("<SYNC Start=" + d.Time + "><P Class=ENCC>\r\n" + d.Text);
+                        sb.Append("<SYNC Start=" + d.StartTime + "><P Class=ENCC>\r\n" + d.Text);
                         sb.AppendLine();
 
-                        sb.Append("<SYNC Start=" + d.Time2 + "><P Class=ENCC>&nbsp;");
+                        sb.Append("<SYNC Start=" + d.EndTime + "><P Class=ENCC>&nbsp;");
                         sb.AppendLine();
                     }
                 }
@@ -258,7 +258,7 @@ namespace SRTSMI_Converter
                                         timevalue = sb.ToString().Substring(_startpoint + 6, _endpoint - (_startpoint + 6));
                                         Int32.TryParse(Regex.Match(timevalue, @"\d+").Value, out _tv);
 
-                                        subd.Time = _tv;
+                                        subd.StartTime = _tv;
 
                                         _startpoint = sb.ToString().ToLower().IndexOf("<sync");
                                         sb.Remove(_startpoint, _endpoint + 1 - _startpoint);
@@ -267,7 +267,7 @@ namespace SRTSMI_Converter
                                         {
                                             Int32 _count = SubData.Count;
                                             subd_prev = SubData[_count - 1];
-                                            subd_prev.Time2 = (subd.Time - 10);
+                                            subd_prev.EndTime = (subd.StartTime - 10);
                                             SubData.RemoveAt(_count - 1);
                                             SubData.Insert(_count - 1, subd_prev);
                                         }
@@ -332,7 +332,7 @@ namespace SRTSMI_Converter
                 } while (sr.EndOfStream == false);
 
                 subd.Num = SubData.Count + 1;
-                subd.Time2 = 5000 + subd.Time;
+                subd.EndTime = 5000 + subd.StartTime;
 
                 subd.Text = Regex.Replace(subd.Text ?? String.Empty, "</BODY>", " ");
                 subd.Text = Regex.Replace(subd.Text, "</SAMI>", " ");
@@ -346,11 +346,11 @@ namespace SRTSMI_Converter
             foreach (SubtitleData d in SubData)
             {
                 sbsrt.AppendLine(d.Num.ToString());
-                TimeSpan t = TimeSpan.FromMilliseconds(d.Time);
+                TimeSpan t = TimeSpan.FromMilliseconds(d.StartTime);
                 String _time = t.ToString(@"hh\:mm\:ss\.fffffff");
                 _time = _time.Remove(_time.Length - 4);
 
-                TimeSpan t2 = TimeSpan.FromMilliseconds(d.Time2);
+                TimeSpan t2 = TimeSpan.FromMilliseconds(d.EndTime);
                 String _time2 = t2.ToString(@"hh\:mm\:ss\.fffffff");
                 _time2 = _time2.Remove(_time2.Length - 4);
 
